@@ -254,7 +254,7 @@ public class HudCameraScript : MonoBehaviour {
 			Application.LoadLevel ("Game Over");
 		}
 		
-		if (gameOver)
+		else if (gameOver)
 		{
 			
 			PlayerPrefs.SetString ("GameOver", "Crash");
