@@ -322,11 +322,10 @@ public class GameOver : MonoBehaviour {
 	/// <param name="mhit">Mhit.</param>
 	void buttonFunctions(RaycastHit mhit)
 	{
-			// This path loads scenes named "Level" plus the number, for example "Level7". Those
-			// scenes must be in the build.
+			// Restart and next load GamePlay, which reads the level from "Level".
 			if (mhit.collider.gameObject == restartButton.gameObject) {
 					loading.SetActive (true);
-					Application.LoadLevel ("Level" + PlayerPrefs.GetInt ("Level"));
+					Application.LoadLevel ("GamePlay");
 			}
 			
 			if (mhit.collider.gameObject == mainMenuButton.gameObject) {
@@ -337,7 +336,7 @@ public class GameOver : MonoBehaviour {
 			if (mhit.collider.gameObject == nextButton.gameObject && PlayerPrefs.GetInt ("Level") < 30) {
 					loading.SetActive (true);
 					PlayerPrefs.SetInt ("Level", PlayerPrefs.GetInt ("Level") + 1);
-					Application.LoadLevel ("Level" + PlayerPrefs.GetInt ("Level"));
+					Application.LoadLevel ("GamePlay");
 			}
 			if (mhit.collider.gameObject == dialogYesButton.gameObject) {
 			}
