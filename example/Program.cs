@@ -34,6 +34,10 @@ public static class Host
 		try {
 			switch (words[0]) {
 			case "scene":
+				if (!Engine.scenes.ContainsKey(rest)) {
+					Console.WriteLine("no scene " + rest + " in the build");
+					break;
+				}
 				Engine.Load(rest);
 				Engine.Frame(frame);
 				Console.WriteLine("scene " + Application.loadedLevelName);
