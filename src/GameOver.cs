@@ -68,8 +68,8 @@ public class GameOver : MonoBehaviour {
 
 		level =PlayerPrefs.GetInt ("Level");
 
-		// This run's Earning is added to the stored total each time this scene starts. Crash and
-		// time-up store Earning as 0. Example: TotalEarning 300 plus Earning 150 stores 450.
+		// This run's Earning is added to the stored total each time this scene starts. Crash,
+		// time-up and skip store Earning as 0. Example: TotalEarning 300 plus Earning 150 stores 450.
 		totalEarning = PlayerPrefs.GetInt ("TotalEarning") + PlayerPrefs.GetInt ("Earning");
 		PlayerPrefs.SetInt ("TotalEarning", totalEarning);
 

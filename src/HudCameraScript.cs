@@ -511,6 +511,7 @@ public class HudCameraScript : MonoBehaviour {
 	public void skipLevelyesButton()
 	{
 		PlayerPrefs.SetString ("GameOver", "LevelSkipped");
+		PlayerPrefs.SetInt ("Earning", 0);
 		Application.LoadLevel ("Game Over");
 	}
 	

@@ -229,7 +229,7 @@ public class GameTests
 	[Fact]
 	public void SkipDialogStopsTheTimerAndYesSkipsTheLevel()
 	{
-		Run("pref Level 5", "pref UnlockedLevel 5", "scene GamePlay", "call skipLevelButtonClick");
+		Run("pref Level 5", "pref UnlockedLevel 5", "pref Earning 150", "pref TotalEarning 250", "scene GamePlay", "call skipLevelButtonClick");
 		var paused = Hud().mytime;
 		Run("wait 1");
 		Assert.Equal(paused, Hud().mytime);
@@ -241,6 +241,7 @@ public class GameTests
 		Assert.Equal(new[] { "levelSkippedDialog", "NextButtonSkip" }, ShownOf("levelSkippedDialog", "NextButtonSkip", "restartButton", "buttons"));
 		Assert.Equal("You Have Skip Level No 5", TextOf("skippedLevelText"));
 		Assert.Equal(6, PlayerPrefs.GetInt("UnlockedLevel"));
+		Assert.Equal(250, PlayerPrefs.GetInt("TotalEarning"));
 	}
 
 	// Job 12
