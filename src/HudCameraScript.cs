@@ -100,8 +100,8 @@ public class HudCameraScript : MonoBehaviour {
 			StartCoroutine(helpanimfn());
 		}
 
-		// -1 is SleepTimeout.NeverSleep, so the screen stays on during play.
-		Screen.sleepTimeout=-1;
+		// The screen stays on during play.
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 
 		remainTime = TimeSpan.FromSeconds (mytime);
 

@@ -105,6 +105,11 @@ namespace UnityEngine
 		public static int sleepTimeout;
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	/// <summary>Kept in PlayerPrefs.txt in the working folder, a line a key: the key, a tab, the value.</summary>
 	public static class PlayerPrefs
 	{
