@@ -27,7 +27,6 @@ public class GameTests
 	static string TextOf(string name) => Host.Find(name).GetComponent<Text>().text;
 	static HudCameraScript Hud() => Host.Find("HudCamera").GetComponent<HudCameraScript>();
 
-	// Job 1
 	[Fact]
 	public void SettingsPanelOpensOnTheFirstLaunchOnly()
 	{
@@ -37,7 +36,6 @@ public class GameTests
 		Assert.False(Shown("settingpannel"));
 	}
 
-	// Job 2
 	[Fact]
 	public void QualityChoiceIsShownStoredAndReappliedOnTheNextLaunch()
 	{
@@ -64,7 +62,6 @@ public class GameTests
 		Assert.Equal(4, QualitySettings.GetQualityLevel());
 	}
 
-	// Job 3
 	[Fact]
 	public void SettingsOpenAndClose()
 	{
@@ -74,7 +71,6 @@ public class GameTests
 		Assert.False(Shown("settingpannel"));
 	}
 
-	// Job 4
 	[Fact]
 	public void VehicleBreaksDownOnAnObstacleOnly()
 	{
@@ -84,7 +80,6 @@ public class GameTests
 		Assert.True(Shown("BreakDown1"));
 	}
 
-	// Job 5
 	[Fact]
 	public void LevelStartPlacesTheVehicleShowsItsParkingPointAndHelp()
 	{
@@ -126,7 +121,6 @@ public class GameTests
 		}
 	}
 
-	// Job 6
 	[Fact]
 	public void TimerCountsDownFromTheLevelTime()
 	{
@@ -146,7 +140,6 @@ public class GameTests
 		Assert.Equal(90, Hud().earning);
 	}
 
-	// Job 7
 	[Fact]
 	public void TimeUpShowsTheTimeUpResults()
 	{
@@ -158,7 +151,6 @@ public class GameTests
 		Assert.Equal("0", TextOf("coinstext"));
 	}
 
-	// Job 8
 	[Fact]
 	public void CrashShowsTheCrashResults()
 	{
@@ -169,7 +161,6 @@ public class GameTests
 		Assert.Equal("Crash", PlayerPrefs.GetString("GameOver"));
 	}
 
-	// Job 9
 	[Fact]
 	public void CoinsAreCountedAndTheParkingPointCompletesTheLevel()
 	{
@@ -203,7 +194,6 @@ public class GameTests
 		Assert.Equal(new[] { "levelComplete" }, ShownOf("levelComplete", "nextButton"));
 	}
 
-	// Job 10
 	[Fact]
 	public void PauseStopsTheTimerAndRestartOrMainMenuLeave()
 	{
@@ -225,7 +215,6 @@ public class GameTests
 		Assert.Equal(1, Time.timeScale);
 	}
 
-	// Job 11
 	[Fact]
 	public void SkipDialogStopsTheTimerAndYesSkipsTheLevel()
 	{
@@ -244,7 +233,6 @@ public class GameTests
 		Assert.Equal(250, PlayerPrefs.GetInt("TotalEarning"));
 	}
 
-	// Job 12
 	[Fact]
 	public void RatePromptHidesTheResultsUntilItIsAnswered()
 	{
@@ -279,7 +267,6 @@ public class GameTests
 		}
 	}
 
-	// Job 13
 	[Fact]
 	public void GameOverButtonsRestartGoToMenuAndNextLevel()
 	{
@@ -305,7 +292,6 @@ public class GameTests
 		Assert.Equal(30, PlayerPrefs.GetInt("Level"));
 	}
 
-	// Job 14
 	[Fact]
 	public void TappedGameOverButtonsDoWhatTheirButtonsDo()
 	{
@@ -319,7 +305,6 @@ public class GameTests
 		Assert.Equal(5, PlayerPrefs.GetInt("Level"));
 	}
 
-	// Job 15
 	[Fact]
 	public void AndroidKeysOnGameOverClearTheAdFlag()
 	{
